@@ -1,4 +1,5 @@
 using System.IO;
+using System.Resources;
 
 using SimplSharpReflection;
 using CrestronStream = Crestron.SimplSharp.CrestronIO.Stream;

@@ -45,12 +45,12 @@ namespace SSCore.Resources
             public ResourceEntry(int nOffset, object zResourceValue)
             {
                 m_nOffset = nOffset;
-                m_zResourceValue = null;
+                m_zResourceValue = zResourceValue;
             }
 
             public bool HasReadValue()
             {
-                return m_zResourceValue == null;
+                return m_zResourceValue != null;
             }
 
             public int Offset { get { return m_nOffset; } }

@@ -311,7 +311,10 @@ namespace System
             { 62, "Bad image format - resource header corrupted" },
             { 57, "Resource not a String type: {0}" },
             { 58, "Resource not a String name: {0}" },
-            { 64, "Resource set has been disposed" }
+            { 64, "Resource set has been disposed" },
+            { 42, "Unknown type code: {0} {1}" },
+            { 131, "Member not found: {0}" },
+            { 134, "Could not load type: {0}" }
         };
 
         /// <summary>
