@@ -183,14 +183,14 @@ namespace SSCore.Tests
 
 			ResourceSet set = m_factory.CreateResourceSet(Open(Corrupt(data, nNameSection - 8, 1000)));
 			BadImageFormatException error = Assert.Throws<BadImageFormatException>(() => set.GetString("a"));
-			Assert.Equal(MRes.GetString(60, 1000, 7), error.Message);
+			Assert.Equal(MRes.GetString(MRes.BadImageFormat_ResourcesNameOutOfSection, 1000, 7), error.Message);
 			set = m_factory.CreateResourceSet(Open(Corrupt(data, nNameSection + 3, 1000)));
 			error = Assert.Throws<BadImageFormatException>(() => set.GetString("a"));
-			Assert.Equal(MRes.GetString(60, 1000, 3), error.Message);
+			Assert.Equal(MRes.GetString(MRes.BadImageFormat_ResourcesNameOutOfSection, 1000, 3), error.Message);
 			data[nNameSection] = 100;
 			set = m_factory.CreateResourceSet(Open(data));
 			error = Assert.Throws<BadImageFormatException>(() => set.GetString("a"));
-			Assert.Equal(MRes.GetString(61), error.Message);
+			Assert.Equal(MRes.GetString(MRes.BadImageFormat_ResourceNameCorrupted), error.Message);
 		}
 
 		[Fact]
@@ -198,10 +198,10 @@ namespace SSCore.Tests
 		{
 			ResourceSet set = m_factory.CreateResourceSet(Open(Write("Count", 5)));
 			InvalidOperationException error = Assert.Throws<InvalidOperationException>(() => set.GetString("Count"));
-			Assert.Equal(MRes.GetString(57, "Int32"), error.Message);
+			Assert.Equal(MRes.GetString(MRes.InvalidOperation_ResourceNotString_Type, "Int32"), error.Message);
 			Assert.Equal(5, set.GetObject("Count"));
 			error = Assert.Throws<InvalidOperationException>(() => set.GetString("Count"));
-			Assert.Equal(MRes.GetString(58, "Count"), error.Message);
+			Assert.Equal(MRes.GetString(MRes.InvalidOperation_ResourceNotString_Name, "Count"), error.Message);
 		}
 
 		[Fact]

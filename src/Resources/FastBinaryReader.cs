@@ -39,7 +39,7 @@ namespace SSCore.Resources
       if (encoding == null || input == null)
         throw new ArgumentNullException();
       if (!input.CanRead)
-        throw new ArgumentException(MRes.GetString(46));
+        throw new ArgumentException(MRes.GetString(MRes.Argument_StreamNotReadable));
 
       var memoryStream = input as MemoryStream;
       if (memoryStream != null)
@@ -159,7 +159,7 @@ namespace SSCore.Resources
     public byte[] ReadBytes(int count)
     {
       if (count < 0)
-        throw new ArgumentOutOfRangeException(MRes.GetString(53));
+        throw new ArgumentOutOfRangeException(MRes.GetString(MRes.ArgumentOutOfRange_NeedNonNegNum));
       // Unlike the other reads, this one checks the request against mlength.
       if (mposition + count > mlength)
         throw new ArgumentOutOfRangeException();
@@ -240,7 +240,7 @@ namespace SSCore.Resources
       // The prefix counts bytes, not chars; it turns negative only when the 7-bit value reaches
       // the sign bit.
       if ((a = Read7BitEncodedInt()) < 0)
-        throw new IOException(MRes.GetString(30, a));
+        throw new IOException(MRes.GetString(MRes.IO_InvalidStringLen_Len, a));
       if (a == 0)
         return string.Empty;
       var chars = new char[a];

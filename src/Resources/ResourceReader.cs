@@ -45,21 +45,21 @@ namespace SSCore.Resources
 		private void ReadHeaders()
 		{
 			if (m_store.ReadInt32() != k_MagicNumber)
-				throw new BadImageFormatException(MRes.GetString(62));
+				throw new BadImageFormatException(MRes.GetString(MRes.BadImageFormat_ResourcesHeaderCorrupted));
 			m_store.ReadInt32();
 			// The reader and set type names stand in the bytes that the resource manager header
 			// skips; whatever they name, this reader reads the file.
 			int nSkip = m_store.ReadInt32();
 			if (nSkip < 0)
-				throw new BadImageFormatException(MRes.GetString(62));
+				throw new BadImageFormatException(MRes.GetString(MRes.BadImageFormat_ResourcesHeaderCorrupted));
 			m_store.SeekCurrent(nSkip);
 
 			if (m_store.ReadInt32() != k_Version)
-				throw new BadImageFormatException(MRes.GetString(62));
+				throw new BadImageFormatException(MRes.GetString(MRes.BadImageFormat_ResourcesHeaderCorrupted));
 			int nResources = m_store.ReadInt32();
 			int nTypes = m_store.ReadInt32();
 			if (nResources < 0 || nTypes < 0)
-				throw new BadImageFormatException(MRes.GetString(62));
+				throw new BadImageFormatException(MRes.GetString(MRes.BadImageFormat_ResourcesHeaderCorrupted));
 			// A user type's records name their own class, so the type names are only passed over.
 			for (int i = 0; i < nTypes; i++)
 				m_store.ReadString();
@@ -77,7 +77,7 @@ namespace SSCore.Resources
 			m_nDataSectionOffset = m_store.ReadInt32();
 			m_nNameSectionOffset = (int)m_store.GetPosition();
 			if (m_nDataSectionOffset < m_nNameSectionOffset || m_nDataSectionOffset > m_store.GetBuffer().Length)
-				throw new BadImageFormatException(MRes.GetString(62));
+				throw new BadImageFormatException(MRes.GetString(MRes.BadImageFormat_ResourcesHeaderCorrupted));
 		}
 
 		/// <summary>
@@ -88,11 +88,11 @@ namespace SSCore.Resources
 			int nPosition = m_namePositions[nIndex];
 			int nSectionSize = m_nDataSectionOffset - m_nNameSectionOffset;
 			if (nPosition < 0 || nPosition >= nSectionSize)
-				throw new BadImageFormatException(MRes.GetString(60, nPosition, nSectionSize));
+				throw new BadImageFormatException(MRes.GetString(MRes.BadImageFormat_ResourcesNameOutOfSection, nPosition, nSectionSize));
 			m_store.SeekBegin(m_nNameSectionOffset + nPosition);
 			int nByteLen = m_store.Read7BitEncodedInt();
 			if (nByteLen < 0 || m_store.GetPosition() + nByteLen > m_nDataSectionOffset)
-				throw new BadImageFormatException(MRes.GetString(61));
+				throw new BadImageFormatException(MRes.GetString(MRes.BadImageFormat_ResourceNameCorrupted));
 			return nByteLen;
 		}
 
@@ -104,7 +104,7 @@ namespace SSCore.Resources
 			int nOffset = m_store.ReadInt32();
 			int nSectionSize = m_store.GetBuffer().Length - m_nDataSectionOffset;
 			if (nOffset < 0 || nOffset >= nSectionSize)
-				throw new BadImageFormatException(MRes.GetString(60, nOffset, nSectionSize));
+				throw new BadImageFormatException(MRes.GetString(MRes.BadImageFormat_ResourcesNameOutOfSection, nOffset, nSectionSize));
 			return m_nDataSectionOffset + nOffset;
 		}
 
@@ -193,7 +193,7 @@ namespace SSCore.Resources
 					return m_store.CreateMemoryStream(m_store.ReadInt32());
 			}
 			if (typeCode < ResourceTypeCode.StartOfUserTypes)
-				throw new BadImageFormatException(MRes.GetString(42, typeof(ResourceTypeCode).Name, (int)typeCode));
+				throw new BadImageFormatException(MRes.GetString(MRes.Arg_UnknownTypeCode, typeof(ResourceTypeCode).Name, (int)typeCode));
 			// A user type's value is held as the records of the binary serialization format.
 			return new BinaryFormatter(new DefaultObjectProxy()).Deserialize(m_store);
 		}
@@ -205,7 +205,7 @@ namespace SSCore.Resources
 			if (typeCode == ResourceTypeCode.Null)
 				return null;
 			if (typeCode != ResourceTypeCode.String)
-				throw new InvalidOperationException(MRes.GetString(57, typeCode));
+				throw new InvalidOperationException(MRes.GetString(MRes.InvalidOperation_ResourceNotString_Type, typeCode));
 			return m_store.ReadString();
 		}
 

@@ -71,7 +71,7 @@ namespace SSCore.Resources
 			if (zName == null)
 				throw new ArgumentNullException("name");
 			if (m_resCache == null)
-				throw new ObjectDisposedException(null, MRes.GetString(64));
+				throw new ObjectDisposedException(null, MRes.GetString(MRes.ObjectDisposed_ResourceSet));
 
 			ResourceTable.ResourceEntry entry = (ResourceTable.ResourceEntry)m_resCache[zName];
 			if (entry == null && m_defaultReader != null)
@@ -104,7 +104,7 @@ namespace SSCore.Resources
 					entry.ResourceValue = value;
 			}
 			if (bIsString && value != null && !(value is string))
-				throw new InvalidOperationException(MRes.GetString(58, zName));
+				throw new InvalidOperationException(MRes.GetString(MRes.InvalidOperation_ResourceNotString_Name, zName));
 			return value;
 		}
 
@@ -132,7 +132,7 @@ namespace SSCore.Resources
 		public override IDictionaryEnumerator GetEnumerator()
 		{
 			if (m_resCache == null)
-				throw new ObjectDisposedException(null, MRes.GetString(64));
+				throw new ObjectDisposedException(null, MRes.GetString(MRes.ObjectDisposed_ResourceSet));
 			if (m_defaultReader != null)
 				return m_defaultReader.GetEnumerator();
 			Hashtable values = new Hashtable();

@@ -10,8 +10,7 @@ namespace System
     internal sealed class MRes
     {
         /// <summary>
-        /// Values must stay in step with the keys of dictStrings. Renumbering a constant that has
-        /// an entry there makes it fall back to the unknown-resource text.
+        /// dictStrings is keyed by these values, so two constants with texts must not share one.
         /// </summary>
         internal const int Arg_AccessException = 130;
 
@@ -296,25 +295,25 @@ namespace System
         internal const int UnauthorizedAccess_RegistryNoWrite = 120;
 
         /// <summary>
-        /// Keys are raw numbers rather than the constants, so each key must match its constant's
-        /// value by hand. A duplicate key makes the initializer's Add throw during type
-        /// initialization, and every later use of MRes then fails with TypeInitializationException.
+        /// Keyed by the constants above. A duplicate key makes the initializer's Add throw during
+        /// type initialization, and every later use of MRes then fails with
+        /// TypeInitializationException.
         /// Texts go through string.Format, so a literal brace must be written doubled.
         /// </summary>
         private static readonly Dictionary<int, string> dictStrings = new Dictionary<int, string>
         {
-            { 46, "Argument stream not readable" },
-            { 53, "Argument out of range - need non-negative number" },
-            { 30, "Invalid string length: {0}" },
-            { 61, "Bad image format - resource name corrupted" },
-            { 60, "Bad image format - resource name out of section: {0}, {1}" },
-            { 62, "Bad image format - resource header corrupted" },
-            { 57, "Resource not a String type: {0}" },
-            { 58, "Resource not a String name: {0}" },
-            { 64, "Resource set has been disposed" },
-            { 42, "Unknown type code: {0} {1}" },
-            { 131, "Member not found: {0}" },
-            { 134, "Could not load type: {0}" }
+            { Argument_StreamNotReadable, "Argument stream not readable" },
+            { ArgumentOutOfRange_NeedNonNegNum, "Argument out of range - need non-negative number" },
+            { IO_InvalidStringLen_Len, "Invalid string length: {0}" },
+            { BadImageFormat_ResourceNameCorrupted, "Bad image format - resource name corrupted" },
+            { BadImageFormat_ResourcesNameOutOfSection, "Bad image format - resource name out of section: {0}, {1}" },
+            { BadImageFormat_ResourcesHeaderCorrupted, "Bad image format - resource header corrupted" },
+            { InvalidOperation_ResourceNotString_Type, "Resource not a String type: {0}" },
+            { InvalidOperation_ResourceNotString_Name, "Resource not a String name: {0}" },
+            { ObjectDisposed_ResourceSet, "Resource set has been disposed" },
+            { Arg_UnknownTypeCode, "Unknown type code: {0} {1}" },
+            { Arg_MissingMemberException, "Member not found: {0}" },
+            { TypeLoad_Type, "Could not load type: {0}" }
         };
 
         /// <summary>

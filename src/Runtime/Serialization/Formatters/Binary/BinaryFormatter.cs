@@ -131,7 +131,7 @@ namespace SSCore.Runtime.Serialization.Formatters.Binary
 
             object obj = m_proxy.CreateObject(zTypeName, new object[0]);
             if (obj == null)
-                throw new SerializationException(MRes.GetString(134, zTypeName));
+                throw new SerializationException(MRes.GetString(MRes.TypeLoad_Type, zTypeName));
             m_objects[record.objectId] = obj;
             for (int i = 0; i < record.numMembers; i++)
             {
@@ -204,12 +204,12 @@ namespace SSCore.Runtime.Serialization.Formatters.Binary
         private void SetMember(object obj, string zMemberName, object value)
         {
             if (!m_proxy.SetProperty(obj, zMemberName, value))
-                throw new SerializationException(MRes.GetString(131, zMemberName));
+                throw new SerializationException(MRes.GetString(MRes.Arg_MissingMemberException, zMemberName));
         }
 
         private static SerializationException UnknownCode(Type enumType, int nCode)
         {
-            return new SerializationException(MRes.GetString(42, enumType.Name, nCode));
+            return new SerializationException(MRes.GetString(MRes.Arg_UnknownTypeCode, enumType.Name, nCode));
         }
     }
 }
