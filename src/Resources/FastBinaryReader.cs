@@ -53,13 +53,13 @@ namespace SSCore.Resources
       {
         mlength = (int)input.Length;
         mbuffer = new byte[mlength];
-        int num;
+        int bytesRead;
         // Read may return fewer bytes than asked, so it loops; 0 before full means the stream
         // ended early.
-        for (long index = 0; index < mlength; index += num)
+        for (int index = 0; index < mlength; index += bytesRead)
         {
-          num = input.Read(mbuffer, (int)index, mlength - (int)index);
-          if (num == 0)
+          bytesRead = input.Read(mbuffer, index, mlength - index);
+          if (bytesRead == 0)
             throw new EndOfStreamException();
         }
       }
@@ -101,24 +101,24 @@ namespace SSCore.Resources
 
     private int InternalReadChars(char[] buffer, int index, int count)
     {
-      var num1 = count;
+      var remaining = count;
       int startIndex = index;
-      int num2;
-      for (; num1 > 0; num1 -= num2)
+      int charsRead;
+      for (; remaining > 0; remaining -= charsRead)
       {
-        num2 = m_decoder.GetChars(mbuffer, mposition, num1, buffer, startIndex);
-        mposition = mposition + num1;
-        startIndex = startIndex + num2;
+        charsRead = m_decoder.GetChars(mbuffer, mposition, remaining, buffer, startIndex);
+        mposition = mposition + remaining;
+        startIndex = startIndex + charsRead;
       }
-      return count - num1;
+      return count - remaining;
     }
 
     public int PeekChar()
     {
       var position = mposition;
-      var num = ReadChar();
+      var ch = ReadChar();
       mposition = position;
-      return num;
+      return ch;
     }
 
     public int Read(byte[] buffer, int index, int count)
@@ -133,17 +133,17 @@ namespace SSCore.Resources
     {
       // Seven bits per byte, lowest first, high bit set means more follow: 0x96 0x01 gives 22 + (1
       // << 7) = 150.
-      var num1 = 0;
-      var num2 = 0;
-      byte num3;
+      var result = 0;
+      var shift = 0;
+      byte b;
       do
       {
-        num3 = mbuffer[mposition++];
-        num1 |= (num3 & 127) << num2;
-        num2 += 7;
+        b = mbuffer[mposition++];
+        result |= (b & 127) << shift;
+        shift += 7;
       }
-      while ((num3 & 128) != 0);
-      return num1;
+      while ((b & 128) != 0);
+      return result;
     }
 
     public bool ReadBoolean()
@@ -163,63 +163,62 @@ namespace SSCore.Resources
       // Unlike the other reads, this one checks the request against mlength.
       if (mposition + count > mlength)
         throw new ArgumentOutOfRangeException();
-      var numArray = new byte[count];
-      Buffer.BlockCopy(mbuffer, mposition, numArray, 0, count);
+      var bytes = new byte[count];
+      Buffer.BlockCopy(mbuffer, mposition, bytes, 0, count);
       mposition = mposition + count;
-      return numArray;
+      return bytes;
     }
 
     public char ReadChar()
     {
-      var numArray = new char[1];
-      if (InternalReadChars(numArray, 0, 1) != 1)
+      var chars = new char[1];
+      if (InternalReadChars(chars, 0, 1) != 1)
         throw new EndOfStreamException();
-      return numArray[0];
+      return chars[0];
     }
 
     public decimal ReadDecimal()
     {
-      var num1 = (int)mbuffer[mposition] | (int)mbuffer[mposition + 1] << 8 | (int)mbuffer[mposition + 2] << 16 | (int)mbuffer[mposition + 3] << 24;
-      var num2 = (int)mbuffer[mposition + 4] | (int)mbuffer[mposition + 5] << 8 | (int)mbuffer[mposition + 6] << 16 | (int)mbuffer[mposition + 7] << 24;
-      var num3 = (int)mbuffer[mposition + 8] | (int)mbuffer[mposition + 9] << 8 | (int)mbuffer[mposition + 10] << 16 | (int)mbuffer[mposition + 11] << 24;
-      var num4 = (int)mbuffer[mposition + 12] | (int)mbuffer[mposition + 13] << 8 | (int)mbuffer[mposition + 14] << 16 | (int)mbuffer[mposition + 15] << 24;
+      var lo = mbuffer[mposition] | mbuffer[mposition + 1] << 8 | mbuffer[mposition + 2] << 16 | mbuffer[mposition + 3] << 24;
+      var mid = mbuffer[mposition + 4] | mbuffer[mposition + 5] << 8 | mbuffer[mposition + 6] << 16 | mbuffer[mposition + 7] << 24;
+      var hi = mbuffer[mposition + 8] | mbuffer[mposition + 9] << 8 | mbuffer[mposition + 10] << 16 | mbuffer[mposition + 11] << 24;
+      var flags = mbuffer[mposition + 12] | mbuffer[mposition + 13] << 8 | mbuffer[mposition + 14] << 16 | mbuffer[mposition + 15] << 24;
       mposition = mposition + 16;
       // Flags 0x80020000 give a negative value with scale 2.
-      return new decimal(num1, num2, num3, (num4 & -2147483648) != 0, (byte)((num4 & 16711680) >> 16));
+      return new decimal(lo, mid, hi, (flags & SignMask) != 0, (byte)((flags & ScaleMask) >> ScaleShift));
     }
 
     public double ReadDouble()
     {
       // BitConverter uses machine byte order, unlike the shifted integer reads.
-      var num = BitConverter.ToDouble(mbuffer, mposition);
+      var value = BitConverter.ToDouble(mbuffer, mposition);
       mposition = mposition + 8;
-      return num;
+      return value;
     }
 
     public short ReadInt16()
     {
       // Bytes 0x34 0x12 give 0x1234.
-      var s = (short)((uint)mbuffer[mposition] | (uint)mbuffer[mposition + 1] << 8);
+      var s = (short)(mbuffer[mposition] | mbuffer[mposition + 1] << 8);
       mposition = mposition + 2;
       return s;
     }
 
     public int ReadInt32()
     {
-      var num1 = mposition;
-      var num2 = (int)mbuffer[num1] | (int)mbuffer[num1 + 1] << 8 | (int)mbuffer[num1 + 2] << 16 | (int)mbuffer[num1 + 3] << 24;
-      mposition = num1 + 4;
-      return num2;
+      var value = mbuffer[mposition] | mbuffer[mposition + 1] << 8 | mbuffer[mposition + 2] << 16 | mbuffer[mposition + 3] << 24;
+      mposition = mposition + 4;
+      return value;
     }
 
     public long ReadInt64()
     {
-      var num1 = (uint)mbuffer[mposition] | (uint)mbuffer[mposition + 1] << 8 | (uint)mbuffer[mposition + 2] << 16 | (uint)mbuffer[mposition + 3] << 24;
-      var num2 = (uint)mbuffer[mposition + 4] | (uint)mbuffer[mposition + 5] << 8 | (uint)mbuffer[mposition + 6] << 16 | (uint)mbuffer[mposition + 7] << 24;
+      var lo = (uint)mbuffer[mposition] | (uint)mbuffer[mposition + 1] << 8 | (uint)mbuffer[mposition + 2] << 16 | (uint)mbuffer[mposition + 3] << 24;
+      var hi = (uint)mbuffer[mposition + 4] | (uint)mbuffer[mposition + 5] << 8 | (uint)mbuffer[mposition + 6] << 16 | (uint)mbuffer[mposition + 7] << 24;
       mposition = mposition + 8;
       // The second word becomes the high 32 bits: 01 00 00 00 02 00 00 00 gives
       // 0x0000000200000001.
-      return (long)((ulong)num2 << 32 | num1);
+      return (long)((ulong)hi << 32 | lo);
     }
 
     public sbyte ReadSByte()
@@ -229,49 +228,47 @@ namespace SSCore.Resources
 
     public float ReadSingle()
     {
-      var num = BitConverter.ToSingle(mbuffer, mposition);
+      var value = BitConverter.ToSingle(mbuffer, mposition);
       mposition = mposition + 4;
-      return num;
+      return value;
     }
 
     public string ReadString()
     {
-      int a;
+      int byteCount;
       // The prefix counts bytes, not chars; it turns negative only when the 7-bit value reaches
       // the sign bit.
-      if ((a = Read7BitEncodedInt()) < 0)
-        throw new IOException(MRes.GetString(MRes.IO_InvalidStringLen_Len, a));
-      if (a == 0)
+      if ((byteCount = Read7BitEncodedInt()) < 0)
+        throw new IOException(MRes.GetString(MRes.IO_InvalidStringLen_Len, byteCount));
+      if (byteCount == 0)
         return string.Empty;
-      var chars = new char[a];
+      var chars = new char[byteCount];
       // Fewer chars than bytes can come out, so only length chars go into the string.
-      var length = m_decoder.GetChars(mbuffer, mposition, a, chars, 0);
-      mposition = mposition + a;
+      var length = m_decoder.GetChars(mbuffer, mposition, byteCount, chars, 0);
+      mposition = mposition + byteCount;
       return new string(chars, 0, length);
     }
 
     public ushort ReadUInt16()
     {
-      var num = (ushort)((uint)mbuffer[mposition] | (uint)mbuffer[mposition + 1] << 8);
+      var value = (ushort)(mbuffer[mposition] | mbuffer[mposition + 1] << 8);
       mposition = mposition + 2;
-      return num;
+      return value;
     }
 
     public uint ReadUInt32()
     {
-      var num = (uint)mbuffer[mposition] | (uint)mbuffer[mposition + 1] << 8 | (uint)mbuffer[mposition + 2] << 16 | (uint)mbuffer[mposition + 3] << 24;
+      var value = (uint)mbuffer[mposition] | (uint)mbuffer[mposition + 1] << 8 | (uint)mbuffer[mposition + 2] << 16 | (uint)mbuffer[mposition + 3] << 24;
       mposition = mposition + 4;
-      return num;
+      return value;
     }
 
     public ulong ReadUInt64()
     {
-      var num1 = (uint)mbuffer[mposition] | (uint)mbuffer[mposition + 1] << 8 | (uint)mbuffer[mposition + 2] << 16 | (uint)mbuffer[mposition + 3] << 24;
-      var num2 = (uint)mbuffer[mposition + 4] | (uint)mbuffer[mposition + 5] << 8 | (uint)mbuffer[mposition + 6] << 16 | (uint)mbuffer[mposition + 7] << 24;
+      var lo = (uint)mbuffer[mposition] | (uint)mbuffer[mposition + 1] << 8 | (uint)mbuffer[mposition + 2] << 16 | (uint)mbuffer[mposition + 3] << 24;
+      var hi = (uint)mbuffer[mposition + 4] | (uint)mbuffer[mposition + 5] << 8 | (uint)mbuffer[mposition + 6] << 16 | (uint)mbuffer[mposition + 7] << 24;
       mposition = mposition + 8;
-      ulong num3 = num2;
-      var num4 = num1;
-      return num3 << 32 | num4;
+      return (ulong)hi << 32 | lo;
     }
 
     public void SeekBegin(long position)
