@@ -15,7 +15,6 @@ namespace SSCore.Resources
 
         public void Add(String zKey, int nOffset)
         {
-            m_table.ContainsKey(zKey);
             ResourceTable.ResourceEntry re = new ResourceTable.ResourceEntry(nOffset);
             // Throws ArgumentException on a duplicate name and ArgumentNullException on a null
             // one.
